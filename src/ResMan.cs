@@ -212,7 +212,7 @@ namespace ResourceMan
 		public bool IsFolder(string pResManPath)
 		{
 			int dot = pResManPath.LastIndexOf('.');
-			return dot == -1;
+			return dot == -1 || dot < pResManPath.LastIndexOf('/');//a dot in a folder name is no extension
 		}
 
 		/// <summary>
