@@ -187,10 +187,12 @@ namespace ResourceMan
 					Debug.LogError("[ResMan] Theme index " + themeName + " not found in assetbundle: " + assetBundle.name);
 			}
 
+			// A missing index has been logged above and leaves the theme unloaded.
+			if (ta == null)
+				return;
+
 			//passed a string instead of data or type (generic?) s othat anyone can use themselves, useful for unit testing etc
 			ThemeData data = new ThemeData();
-			// If the index was not found, the error above is logged and then ta.text throws a null
-			// reference.
 			data.LoadFromString(ta.text);
 
 			LoadThemeFromData(themeName, data, assetBundle);
@@ -287,7 +289,7 @@ namespace ResourceMan
 		public bool HasFile(string resManPath)
 		{
 			if (this.contextStack == null || this.contextStack.Count == 0)
-				throw new System.Exception("[ResMan] No ResMan state specified to decide what to load. Call PushThemeState first");
+				throw new System.Exception("[ResMan] No ResMan state specified to decide what to load. Call PushThemeContext first");
 
 			// Uses the top of the context stack; HasFile throws when the stack is empty.
 			return this.HasFile (this.contextStack.Peek(), resManPath);
@@ -380,7 +382,7 @@ namespace ResourceMan
 		public bool TryLoadObject<T>(string resManPath, out T asset) where T : UnityEngine.Object
 		{
 			if (this.contextStack == null || this.contextStack.Count == 0)
-				throw new System.Exception("[ResMan] No ResMan context specified to decide what to load. Call PushThemeState first");
+				throw new System.Exception("[ResMan] No ResMan context specified to decide what to load. Call PushThemeContext first");
 
 			return this.TryLoadObjectWithContext<T> (this.contextStack.Peek(), resManPath, out asset);
 		}
@@ -433,11 +435,16 @@ namespace ResourceMan
 		/// <typeparam name="T">asset type</typeparam>
 		public T LoadObjectWithContext<T>(Context context, string resManPath) where T : UnityEngine.Object
 		{
-			// If LoadObject throws, the pushed context is never popped and remains on the stack.
+			// The pushed context is popped even when LoadObject throws.
 			this.PushThemeContext(context);
-			T o = this.LoadObject<T>(resManPath);
-			this.PopThemeContext();
-			return o;
+			try
+			{
+				return this.LoadObject<T>(resManPath);
+			}
+			finally
+			{
+				this.PopThemeContext();
+			}
 		}
 		
 		public T LoadObjectWithTheme<T>(string themeName, string resManPath) where T : UnityEngine.Object

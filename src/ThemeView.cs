@@ -28,10 +28,12 @@ namespace ResourceMan
 				if (dot == -1)//no extension doh
 				{
 					extensionlessPath = resManPath;
+					extension = "";
 				}
 				else
 				{
 					extensionlessPath = resManPath.Substring(0,dot);
+					extension = resManPath.Substring(dot);
 				}
 			}
 		}

@@ -146,6 +146,28 @@ namespace ResourceMan.Tests
 		}
 
 		[Fact]
+		public void ContextIsPoppedWhenLoadObjectWithContextThrows()
+		{
+			Assert.Throws<Exception>(() => resMan.LoadObjectWithContext<TextAsset>(new Context("core"), "/title.txt"));
+			Assert.Equal(new Context("core.ui"), resMan.currentContext);
+			Assert.Equal(1, resMan.contextStackCount);
+		}
+
+		[Fact]
+		public void MissingThemeIndexIsLoggedAndLeavesThemeUnloaded()
+		{
+			var log = LoggedErrors(() =>
+			{
+				resMan.LoadThemeIndex("nothere");
+				resMan.LoadThemeIndex("empty", AssetBundle.LoadFromFile(folder));
+			});
+			Assert.Contains("[ResMan] Theme not found:nothere", log);
+			Assert.Contains("[ResMan] Theme index empty not found in assetbundle", log);
+			Assert.False(resMan.IsThemeLoaded("nothere"));
+			Assert.False(resMan.IsThemeLoaded("empty"));
+		}
+
+		[Fact]
 		public void UnknownPathOrThemeGivesNothing()
 		{
 			Object obj;
@@ -202,6 +224,8 @@ namespace ResourceMan.Tests
 			Assert.Equal("star", ResMan.PrettyAssetName("ui.v2/star"));
 			Assert.True(resMan.IsFolder("ui.v2/star"));
 			Assert.False(resMan.IsFolder("ui.v2/star.png"));
+			Assert.Equal("", new ThemeView.FileEntry("ui.v2/star").extension);
+			Assert.Equal(".png", new ThemeView.FileEntry("ui.v2/star.png").extension);
 		}
 
 		[Fact]
