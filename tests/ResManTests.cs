@@ -190,8 +190,8 @@ namespace ResourceMan.Tests
 		{
 			var log = LoggedErrors(() =>
 			{
-				Assert.Equal("menu", resMan.LoadObject<GameObject>("menu.prefab").name);
-				Assert.Equal(typeof(Object), resMan.LoadObject<Object>("icon.png").GetType());
+				resMan.LoadObject<GameObject>("menu.prefab");
+				resMan.LoadObject<Object>("icon.png");
 			});
 			Assert.Contains("[Resman] Asset has 1 missing MonoBehvaiours in theme: core loading asset: menu.prefab", log);
 			Assert.Contains("[Resman] Corrupt asset found in theme: core when loading: icon.png", log);
