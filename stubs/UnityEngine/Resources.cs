@@ -76,9 +76,12 @@ namespace UnityEngine
 					foreach (var typeName in parts[1].Split(','))
 					{
 						var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName.Trim())).FirstOrDefault(t => t != null);
-						var script = type == null ? null : (Component)Activator.CreateInstance(type);
-						if (script != null)
+						Component script = null;
+						if (type != null)
+						{
+							script = (Component)Activator.CreateInstance(type);
 							script.gameObject = gameObject;
+						}
 						gameObject.components.Add(script);
 					}
 				}
