@@ -353,7 +353,7 @@ namespace ResourceMan
 			// A null or empty path returns false without looking up any theme.
 			if (!string.IsNullOrEmpty(resManPath))
 			{
-				var theme = null as ThemeView;
+				ThemeView theme;
 				if (loadedThemes.TryGetValue(themeName, out theme))
 				{
 					if (theme.TryLoadFile(resManPath, assetType, out obj))
@@ -456,7 +456,7 @@ namespace ResourceMan
 		{
 			if (!string.IsNullOrEmpty(resManPath))
 			{
-				var theme = null as ThemeView;
+				ThemeView theme;
 				if (loadedThemes.TryGetValue(themeName, out theme))
 				{
 					UnityEngine.Object obj;
