@@ -139,12 +139,12 @@ namespace ResourceMan
 			var editorCodeAssembly = allAssemblies.First(a => a.FullName.StartsWith("ResManEditor"));
 			
 			var types = editorCodeAssembly.GetTypes();
-			var uc = types.FirstOrDefault(t=> t.FullName.Contains("ResManEditorUtility"));
+			var utilityClass = types.FirstOrDefault(t=> t.FullName.Contains("ResManEditorUtility"));
 			
-			if (uc != null)
+			if (utilityClass != null)
 			{
 				// Invoke passes null because the target method is static and takes no arguments.
-				uc.GetMethod(pMethodName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null); //static does not need instance
+				utilityClass.GetMethod(pMethodName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null); //static does not need instance
 			}	
 		}
 
